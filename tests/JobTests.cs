@@ -52,7 +52,7 @@ namespace tests
         [Fact]
         public void DeadCharacterIsAnnouncedBannedAndDisconnectedAfterCountdown()
         {
-            Host.Join(m_znet, "h|Alice");
+            Host.Join(m_znet, "g|Bob");
             Host.Join(m_znet, "h|Bob|dead");
             Assert.Equal("RoutedRPC ChatMessage to everybody: UnityEngine.Vector3, 2, Bob, Bob DIED" + NewLine + "Bob DIED" + NewLine, Run(1));
             Assert.Equal("h|Bob", File.ReadAllLines(m_banList)[1]);

@@ -19,8 +19,7 @@ namespace serverpvp.Patches
                 // Ban list is rebuilt on every ZNet Awake; entries take the form host name, a
                 // pipe, then character name.
                 characterbans = new SyncedList(Utils.GetSaveDataPath() + "/permadeath.txt", "List of dead players by steamid|charname - ONE per line - serverpermadeath mod");
-                // Timers are keyed by character name alone, so two peers sharing a name share one
-                // countdown.
+                // Timers are keyed by host|name, like the ban list.
                 timers = new Dictionary<string, int>();
 
             }
@@ -48,10 +47,11 @@ namespace serverpvp.Patches
                                 bool dead = pzdo.GetBool("dead", false);
                                 //is this player permadeath banned?
                                 bool permadeathbanned = characterbans.Contains(peer.m_socket.GetHostName() + "|" + peer.m_playerName);
+                                string key = peer.m_socket.GetHostName() + "|" + peer.m_playerName;
 
                                 // A character with a running countdown skips the dead and ban
                                 // checks until it expires.
-                                if (!timers.ContainsKey(peer.m_playerName))
+                                if (!timers.ContainsKey(key))
                                 {
                                     //check the character's dead flag based on ZDO data
                                     if (dead)
@@ -61,7 +61,7 @@ namespace serverpvp.Patches
                                         ZLog.Log(peer.m_playerName + " DIED");
                                         // Starting at 6, the disconnect happens on the sixth later
                                         // call, when the value drops to 0.
-                                        timers.Add(peer.m_playerName, 6);
+                                        timers.Add(key, 6);
                                         // Saved before the disconnect, so a reconnect is refused
                                         // even if the countdown never finishes.
                                         characterbans.Add(peer.m_socket.GetHostName() + "|" + peer.m_playerName);
@@ -76,15 +76,15 @@ namespace serverpvp.Patches
                                 }
                                 else
                                 {
-                                    timers[peer.m_playerName] = timers[peer.m_playerName] - 1;
-                                    ZLog.Log("permadeath timer: " + timers[peer.m_playerName].ToString());
+                                    timers[key] = timers[key] - 1;
+                                    ZLog.Log("permadeath timer: " + timers[key].ToString());
 
                                     // The timer is removed before disconnecting, so a later
                                     // reconnect goes through the ban check again.
-                                    if (timers[peer.m_playerName] < 1)
+                                    if (timers[key] < 1)
                                     {
-                                        ZLog.Log(peer.m_playerName + " permadeath timer expired " + timers[peer.m_playerName].ToString());
-                                        timers.Remove(peer.m_playerName);
+                                        ZLog.Log(peer.m_playerName + " permadeath timer expired " + timers[key].ToString());
+                                        timers.Remove(key);
                                         peer.m_rpc.Invoke("Error", 8);
                                     }
                                 }
