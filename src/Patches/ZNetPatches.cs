@@ -27,7 +27,7 @@ namespace serverpvp.Patches
         }
 
         [HarmonyPatch(typeof(ZNet), "CheckWhiteList")]
-            public static class ZNetVariablePatch
+            public static class ZNetCheckWhiteListBan
             {
                 private static void Postfix(ZNet __instance)
                 {
